@@ -1,7 +1,5 @@
 using UnityEngine;
-using GameDataEditor;
 using DG.Tweening;
-using Daily;
 public class CleanCarViewController : MonoBehaviour
 {
     public Transform container;

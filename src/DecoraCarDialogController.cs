@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
-using DG.Tweening.Core;
 
 public class DecoraCarDialogController : MonoBehaviour
 {

@@ -11,7 +11,7 @@ public class RepairUIController : MonoBehaviour
     public RectTransform bottomBar;
     public RectTransform bottomBarContent;
     public GameObject levelSelectPopup;
-    public CollisionTriggerTool[] lights;
+    public SpriteCollisionTriggerTool[] lights;
 
     public Transform arrowUIPrefab;
 

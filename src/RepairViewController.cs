@@ -660,13 +660,13 @@ public class RepairViewController : MonoBehaviour
                 Destroy(dustbine.gameObject);
             });
 
-            foreach (CollisionTriggerTool lightTool in RepairPageManager.Instance.uiController.lights)
+            foreach (SpriteCollisionTriggerTool lightTool in RepairPageManager.Instance.uiController.lights)
             {
                 // This compares the last character of the tool name with selectCar as text. For
                 // example, "...3" matches car 3, so it only works for single-digit car numbers.
                 if (lightTool.name.Substring(lightTool.name.Length - 1) == GameManager.Instance.selectCar + string.Empty)
                 {
-                    lightTool.colliders = new Collider2D[] { m_CloneLightL.GetComponent<Collider2D>(), m_CloneLightR.GetComponent<Collider2D>() };
+                    lightTool.cols = new Collider2D[] { m_CloneLightL.GetComponent<Collider2D>(), m_CloneLightR.GetComponent<Collider2D>() };
 
                 }
             }
@@ -679,27 +679,27 @@ public class RepairViewController : MonoBehaviour
         }
     }
 
-    public void OnLightHover(CollisionTriggerTool tool)
+    public void OnLightHover(SpriteCollisionTriggerTool tool)
     {
-        if (tool.currentCollider)
+        if (tool.hoverCollider2D)
         {
-            if (tool.currentCollider.name.Equals("light_l"))
+            if (tool.hoverCollider2D.name.Equals("light_l"))
             {
                 transform.Find("NewLightTips").GetChild(0).gameObject.SetActive(false);
             }
-            else if (tool.currentCollider.name.Equals("light_r"))
+            else if (tool.hoverCollider2D.name.Equals("light_r"))
             {
                 transform.Find("NewLightTips").GetChild(1).gameObject.SetActive(false);
             }
 
             AudioManager.Instance.PlaySoundEffect("Tools/comm_place", 1f);
 
-            var sr = tool.currentCollider.GetComponent<SpriteRenderer>();
+            var sr = tool.hoverCollider2D.GetComponent<SpriteRenderer>();
             var scale = sr.transform.localScale;
             // The slot collapses to zero and grows back over 0.5 s while the new texture loads,
             // hiding the swap.
             sr.transform.localScale = Vector3.zero;
-            StartCoroutine(LoadTextureAndReplaceSprite("repair/repair" + GameManager.Instance.selectCar + "_" + tool.currentCollider.name + ".png"
+            StartCoroutine(LoadTextureAndReplaceSprite("repair/repair" + GameManager.Instance.selectCar + "_" + tool.hoverCollider2D.name + ".png"
                 , sr));
             sr.transform.DOScale(scale, 0.5f).SetEase(Ease.OutBack);
 
@@ -711,7 +711,7 @@ public class RepairViewController : MonoBehaviour
             tool.Reset();
             // Removing the filled slot's collider keeps a second light from landing on it. After
             // two fills the tool component itself is removed.
-            Destroy(tool.currentCollider);
+            Destroy(tool.hoverCollider2D);
 
             if (m_AddLightCount == 2)
             {

@@ -1,0 +1,144 @@
+// Replacement for the DOTween library (DG.Tweening): the shortcut tweens on engine components.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DG.Tweening
+{
+    public static class ShortcutExtensions
+    {
+        private static readonly Func<float, float, float, float> m_float = (a, b, e) => a + (b - a) * e;
+        private static readonly Func<Vector2, Vector2, float, Vector2> m_vector2 = (a, b, e) => a + (b - a) * e;
+        private static readonly Func<Vector3, Vector3, float, Vector3> m_vector3 = (a, b, e) => a + (b - a) * e;
+
+        public static Tweener DOScale(this Transform t, float endValue, float duration)
+        {
+            return t.DOScale(new Vector3(endValue, endValue, endValue), duration);
+        }
+
+        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
+        {
+            return DOTween.Make(t, () => t.localScale, v => t.localScale = v, endValue, duration, m_vector3);
+        }
+
+        public static Tweener DOScaleY(this Transform t, float endValue, float duration)
+        {
+            return DOTween.Make(t, () => t.localScale.y, y =>
+            {
+                Vector3 s = t.localScale;
+                s.y = y;
+                t.localScale = s;
+            }, endValue, duration, m_float);
+        }
+
+        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration)
+        {
+            return DOTween.Make(t, () => t.position, v => t.position = v, endValue, duration, m_vector3);
+        }
+
+        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration)
+        {
+            return DOTween.Make(t, () => t.localPosition, v => t.localPosition = v, endValue, duration, m_vector3);
+        }
+
+        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration)
+        {
+            return DOTween.Make(t, () => t.localPosition.x, x =>
+            {
+                Vector3 p = t.localPosition;
+                p.x = x;
+                t.localPosition = p;
+            }, endValue, duration, m_float);
+        }
+
+        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration)
+        {
+            return DOTween.Make(t, () => t.localPosition.y, y =>
+            {
+                Vector3 p = t.localPosition;
+                p.y = y;
+                t.localPosition = p;
+            }, endValue, duration, m_float);
+        }
+
+        /// <summary>Fast turns each axis the short way; FastBeyond360 turns the whole difference from the
+        /// current local euler angles (so -720 from 0 is two turns).</summary>
+        public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration,
+            RotateMode mode = RotateMode.Fast)
+        {
+            Func<Vector3, Vector3, float, Vector3> lerp = m_vector3;
+            if (mode == RotateMode.Fast)
+            {
+                lerp = (a, b, e) => a + new Vector3(ShortAngle(a.x, b.x), ShortAngle(a.y, b.y), ShortAngle(a.z, b.z)) * e;
+            }
+            return DOTween.Make(t, () => t.localEulerAngles, v => t.localEulerAngles = v, endValue, duration, lerp);
+        }
+
+        /// <summary>Moves to endValue in numJumps hops of height jumpPower.</summary>
+        public static Tweener DOJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration)
+        {
+            return DOTween.Make(t, () => t.position, v => t.position = v, endValue, duration, (a, b, e) =>
+            {
+                float hop = e * numJumps % 1f;
+                return a + (b - a) * e + new Vector3(0f, 4f * jumpPower * hop * (1f - hop), 0f);
+            });
+        }
+
+        /// <summary>Kills the tweens on this target, first sending them to their end when complete is true.</summary>
+        public static void DOKill(this Component target, bool complete = false)
+        {
+            TweenDriver.Kill(target, complete);
+        }
+
+        public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration)
+        {
+            return DOTween.Make(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration, m_vector2);
+        }
+
+        public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration)
+        {
+            return DOTween.Make(t, () => t.anchoredPosition.x, x =>
+            {
+                Vector2 p = t.anchoredPosition;
+                p.x = x;
+                t.anchoredPosition = p;
+            }, endValue, duration, m_float);
+        }
+
+        public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration)
+        {
+            return DOTween.Make(t, () => t.anchoredPosition.y, y =>
+            {
+                Vector2 p = t.anchoredPosition;
+                p.y = y;
+                t.anchoredPosition = p;
+            }, endValue, duration, m_float);
+        }
+
+        public static Tweener DOFade(this Image target, float endValue, float duration)
+        {
+            return DOTween.Make(target, () => target.color.a, a =>
+            {
+                Color c = target.color;
+                c.a = a;
+                target.color = c;
+            }, endValue, duration, m_float);
+        }
+
+        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
+        {
+            return DOTween.Make(target, () => target.color.a, a =>
+            {
+                Color c = target.color;
+                c.a = a;
+                target.color = c;
+            }, endValue, duration, m_float);
+        }
+
+        private static float ShortAngle(float from, float to)
+        {
+            float d = (to - from) % 360f;
+            return d > 180f ? d - 360f : d < -180f ? d + 360f : d;
+        }
+    }
+}
