@@ -12,10 +12,14 @@ using Xunit;
 /// Does the engine's part for a test: an empty world with PlayerPrefs cleared, the objects a job
 /// touches (wired as a scene's inspector would), the prefabs the code loads, and a pointer.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
+    TextWriter m_out = System.Console.Out;
+    StringWriter m_log = new StringWriter();
+
     protected GameTest()
     {
+        System.Console.SetOut(m_log);
         EngineLoop.Reset();
         PlayerPrefs.DeleteAll();
         GameManager.Instance.selectCar = 1;
@@ -23,6 +27,16 @@ public abstract class GameTest
         UnlockManager.full_version = "all";
         UnlockManager.all_content = "content";
         AndroidHelper.platformCode = 0;
+    }
+
+    /// <summary>
+    /// The engine logs an exception thrown inside a message, coroutine or callback and goes on, as
+    /// Unity does; a test fails on any.
+    /// </summary>
+    public void Dispose()
+    {
+        System.Console.SetOut(m_out);
+        Assert.DoesNotContain("Exception: ", m_log.ToString());
     }
 
     protected static void Run(float seconds)
@@ -185,19 +199,10 @@ public abstract class GameTest
     /// <summary>
     /// Lines the code wrote to the console while act ran.
     /// </summary>
-    protected static string Console(Action act)
+    protected string Console(Action act)
     {
-        TextWriter old = System.Console.Out;
-        StringWriter sw = new StringWriter();
-        System.Console.SetOut(sw);
-        try
-        {
-            act();
-        }
-        finally
-        {
-            System.Console.SetOut(old);
-        }
-        return sw.ToString();
+        int start = m_log.GetStringBuilder().Length;
+        act();
+        return m_log.ToString().Substring(start);
     }
 }

@@ -32,12 +32,15 @@ namespace UnityEngine
         /// <summary>Starts over: no objects at all, no assets, time 0, input and settings at their defaults.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.s_all.ToArray())
+            // An OnDestroy may create an object (a singleton's Instance): destroy until none is left.
+            while (GameObject.s_all.Count > 0)
             {
-                if (go && go.transform.parent == null)
-                    go.DestroyNow();
+                foreach (GameObject go in GameObject.s_all.ToArray())
+                {
+                    if (go && go.transform.parent == null)
+                        go.DestroyNow();
+                }
             }
-            GameObject.s_all.Clear();
             Component.s_all.Clear();
             Coroutine.s_running.Clear();
             s_invokes.Clear();
