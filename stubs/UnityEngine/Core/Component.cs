@@ -154,21 +154,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                routine.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in Coroutine.s_running.ToArray())
-            {
-                if (co.m_owner == this && co.m_root == routine)
-                    co.Stop();
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in Coroutine.s_running.ToArray())

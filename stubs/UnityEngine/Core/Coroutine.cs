@@ -66,7 +66,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> s_running = new List<Coroutine>();
 
         internal readonly MonoBehaviour m_owner;
-        internal readonly IEnumerator m_root;
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         object m_wait;
         int m_yieldFrame;
@@ -77,7 +76,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_owner = owner;
-            m_root = routine;
             m_stack.Push(routine);
         }
 

@@ -49,6 +49,5 @@ namespace UnityEngine
         public void SetTextureScale(string name, Vector2 value) { m_properties[name + "_Scale"] = value; }
         public Vector2 GetTextureScale(string name) { return Get(name + "_Scale", Vector2.one); }
         public void SetVector(string name, Vector4 value) { m_properties[name] = value; }
-        public Vector4 GetVector(string name) { return Get(name, new Vector4(0f, 0f, 0f, 0f)); }
     }
 }

@@ -7,11 +7,6 @@ namespace UnityEngine
     {
         static System.Random s_random = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            s_random = new System.Random(seed);
-        }
-
         /// <summary>A float in [0, 1].</summary>
         public static float value { get { return (float)(s_random.Next(0, 16777217) / 16777216.0); } }
 

@@ -28,11 +28,8 @@ namespace UnityEngine
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
         public float this[int index]
         {
@@ -62,13 +59,6 @@ namespace UnityEngine
             return m > 1E-05f ? value / m : zero;
         }
 
-        public void Set(float newX, float newY, float newZ)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-        }
-
         public void Scale(Vector3 scale)
         {
             x *= scale.x;
@@ -77,7 +67,6 @@ namespace UnityEngine
         }
 
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
         public static Vector3 Cross(Vector3 a, Vector3 b)
@@ -93,13 +82,6 @@ namespace UnityEngine
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
         {
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 d = target - current;
-            float m = d.magnitude;
-            return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
         }
 
         public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }

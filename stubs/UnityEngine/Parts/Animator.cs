@@ -41,14 +41,6 @@ namespace UnityEngine
         {
             return new AnimatorStateInfo("", 0f);
         }
-
-        public static int StringToHash(string name)
-        {
-            int h = 0;
-            foreach (char c in name ?? "")
-                h = h * 31 + c;
-            return h;
-        }
     }
 
     public struct AnimatorStateInfo
@@ -64,8 +56,6 @@ namespace UnityEngine
 
         /// <summary>Seconds since the state began (a clip here counts as one second long).</summary>
         public float normalizedTime { get { return m_Time; } }
-        public float length { get { return 1f; } }
-        public int shortNameHash { get { return Animator.StringToHash(m_Name); } }
 
         /// <summary>True for the state's name, alone or after its layer ("Base Layer.Click").</summary>
         public bool IsName(string name)

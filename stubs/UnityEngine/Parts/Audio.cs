@@ -7,32 +7,16 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         float m_Length;
-        int m_Samples;
-        int m_Channels = 1;
-        int m_Frequency = 44100;
 
         internal AudioClip()
         {
         }
 
         public float length { get { return m_Length; } }
-        public int samples { get { return m_Samples; } }
-        public int channels { get { return m_Channels; } }
-        public int frequency { get { return m_Frequency; } }
 
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            var clip = new AudioClip();
-            clip.Set(name, lengthSamples, channels, frequency);
-            return clip;
-        }
-
-        void Set(string clipName, int lengthSamples, int channelCount, int sampleRate)
+        void Set(string clipName, int lengthSamples, int sampleRate)
         {
             name = clipName;
-            m_Samples = lengthSamples;
-            m_Channels = channelCount;
-            m_Frequency = sampleRate;
             m_Length = sampleRate > 0 ? (float)lengthSamples / sampleRate : 0f;
         }
 
@@ -65,7 +49,7 @@ namespace UnityEngine
                     {
                         int frame = Math.Max(1, channels * bits / 8);
                         var clip = new AudioClip();
-                        clip.Set(Path.GetFileNameWithoutExtension(path), (int)(size / frame), channels, rate);
+                        clip.Set(Path.GetFileNameWithoutExtension(path), (int)(size / frame), rate);
                         return clip;
                     }
                     r.BaseStream.Position = next;

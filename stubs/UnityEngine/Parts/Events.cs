@@ -15,11 +15,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> m_Calls = new List<Delegate>();
 
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
-        }
-
         protected void Add(Delegate call)
         {
             if (call != null)
