@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic,
+        Linear, InSine, InOutSine, InQuad, OutQuad, OutCubic,
         InCirc, OutCirc, InOutCirc, InBack, OutBack
     }
 
@@ -60,11 +60,8 @@ namespace DG.Tweening
             {
                 case Ease.Linear: return p;
                 case Ease.InSine: return 1f - (float)Math.Cos(p * halfPi);
-                case Ease.OutSine: return (float)Math.Sin(p * halfPi);
                 case Ease.InOutSine: return (1f - (float)Math.Cos(p * Math.PI)) / 2f;
                 case Ease.InQuad: return p * p;
-                case Ease.InOutQuad: return p < 0.5f ? 2f * p * p : 1f - 2f * q * q;
-                case Ease.InCubic: return p * p * p;
                 case Ease.OutCubic: return 1f - q * q * q;
                 case Ease.InCirc: return 1f - (float)Math.Sqrt(1f - p * p);
                 case Ease.OutCirc: return (float)Math.Sqrt(1f - q * q);
