@@ -23,12 +23,7 @@ namespace DG.Tweening
 
         public static Tweener DOScaleY(this Transform t, float endValue, float duration)
         {
-            return DOTween.Make(t, () => t.localScale.y, y =>
-            {
-                Vector3 s = t.localScale;
-                s.y = y;
-                t.localScale = s;
-            }, endValue, duration, m_float);
+            return Axis(t, () => t.localScale, v => t.localScale = v, 1, endValue, duration);
         }
 
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration)
@@ -43,22 +38,12 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration)
         {
-            return DOTween.Make(t, () => t.localPosition.x, x =>
-            {
-                Vector3 p = t.localPosition;
-                p.x = x;
-                t.localPosition = p;
-            }, endValue, duration, m_float);
+            return Axis(t, () => t.localPosition, v => t.localPosition = v, 0, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration)
         {
-            return DOTween.Make(t, () => t.localPosition.y, y =>
-            {
-                Vector3 p = t.localPosition;
-                p.y = y;
-                t.localPosition = p;
-            }, endValue, duration, m_float);
+            return Axis(t, () => t.localPosition, v => t.localPosition = v, 1, endValue, duration);
         }
 
         /// <summary>Fast turns each axis the short way; FastBeyond360 turns the whole difference from the
@@ -97,41 +82,42 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration)
         {
-            return DOTween.Make(t, () => t.anchoredPosition.x, x =>
-            {
-                Vector2 p = t.anchoredPosition;
-                p.x = x;
-                t.anchoredPosition = p;
-            }, endValue, duration, m_float);
+            return Axis(t, () => t.anchoredPosition, v => t.anchoredPosition = v, 0, endValue, duration);
         }
 
         public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration)
         {
-            return DOTween.Make(t, () => t.anchoredPosition.y, y =>
-            {
-                Vector2 p = t.anchoredPosition;
-                p.y = y;
-                t.anchoredPosition = p;
-            }, endValue, duration, m_float);
+            return Axis(t, () => t.anchoredPosition, v => t.anchoredPosition = v, 1, endValue, duration);
         }
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
-            return DOTween.Make(target, () => target.color.a, a =>
-            {
-                Color c = target.color;
-                c.a = a;
-                target.color = c;
-            }, endValue, duration, m_float);
+            return Alpha(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return DOTween.Make(target, () => target.color.a, a =>
+            return Alpha(target, () => target.color, c => target.color = c, endValue, duration);
+        }
+
+        /// <summary>Tweens one axis of a vector value, leaving the others as they are at each step.</summary>
+        private static Tweener Axis(Component target, Func<Vector3> getter, Action<Vector3> setter, int axis, float endValue, float duration)
+        {
+            return DOTween.Make(target, () => getter()[axis], a =>
             {
-                Color c = target.color;
+                Vector3 v = getter();
+                v[axis] = a;
+                setter(v);
+            }, endValue, duration, m_float);
+        }
+
+        private static Tweener Alpha(Component target, Func<Color> getter, Action<Color> setter, float endValue, float duration)
+        {
+            return DOTween.Make(target, () => getter().a, a =>
+            {
+                Color c = getter();
                 c.a = a;
-                target.color = c;
+                setter(c);
             }, endValue, duration, m_float);
         }
 
