@@ -6,7 +6,7 @@ using DG.Tweening;
 /// <summary>
 /// Lets the pointer drag a tool sprite by one of its colliders. While dragging it can report the
 /// colliders it overlaps to its own GameObject by SendMessage; when the drag ends the target
-/// tweens back to where the drag began.
+/// tweens back to where the drag began, unless backOnEndDrag is off.
 /// </summary>
 public class SpriteDrag : MonoBehaviour
 {
@@ -15,6 +15,7 @@ public class SpriteDrag : MonoBehaviour
     public bool sendHoverEvent;
     public string onHoverMethodName;
     public string onHoverOutMethodName;
+    public bool backOnEndDrag = true;
 
     public event Action<SpriteDrag> OnBeginDragAction;
     public event Action<SpriteDrag> OnDragAction;
@@ -51,7 +52,10 @@ public class SpriteDrag : MonoBehaviour
             {
                 OnEndDragAction(this);
             }
-            BackPosition();
+            if (backOnEndDrag)
+            {
+                BackPosition();
+            }
         }
     }
 

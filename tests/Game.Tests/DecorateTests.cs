@@ -29,6 +29,7 @@ public class DecorateTests : GameTest
             v.gameObject.AddComponent<SpriteLayerInputManager>();
             RotateScaleButton e = v.editButton;
             e.drager = e.line.gameObject.AddComponent<SpriteDrag>();
+            e.drager.backOnEndDrag = false;
             e.currentCol = e.line.gameObject.AddComponent<BoxCollider2D>();
             e.line.transform.localScale = Vector3.one * 0.01f;
             p.dialogController.mm.gameObject.AddComponent<Animator>();
@@ -116,6 +117,11 @@ public class DecorateTests : GameTest
         Run(0.1f);
         Transform first = v.decoraLayer.GetChild(1);
         Press(c);
+        MoveTo(c + Vector3.right);
+        Release();
+        Run(0.5f);
+        Assert.Equal(first.position.x, v.editButton.line.transform.position.x, 2);
+        Press(first.position);
         MoveTo(c + Vector3.right * 2);
         Release();
         Run(0.5f);
