@@ -44,7 +44,7 @@ namespace UnityEngine
 
         static GameObject CloneHierarchy(GameObject src, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            var go = new GameObject(src.name, false);
+            var go = new GameObject(src.name);
             go.m_activeSelf = src.m_activeSelf;
             go.layer = src.layer;
             go.tag = src.tag;

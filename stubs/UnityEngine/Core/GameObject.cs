@@ -20,15 +20,13 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
+        public GameObject(string name, params Type[] components) : this(name)
         {
             foreach (Type t in components)
                 AddComponent(t);
         }
 
-        internal GameObject(string name, bool unused)
+        public GameObject(string name)
         {
             m_name = name;
             m_transform = new Transform();
