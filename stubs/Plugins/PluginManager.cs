@@ -23,6 +23,8 @@ public class PluginManager : MonoBehaviour
     public event Action OnEndIapEvent;
     public event Action<string> OnPurchaseSuccessEvent;
     public event Action<string[]> OnRestoreQuerySuccessEvent;
+    public event Action OnImageSaveFailed;
+    public event Action OnImageSaveSuccessed;
 
     // Raised only by a real ad network or share sheet; none is here.
 #pragma warning disable CS0067
@@ -30,9 +32,6 @@ public class PluginManager : MonoBehaviour
     public event Action<AdType> OnAdsRemoveHandler;
     public event Action<AdType> OnAdsFailedHandler;
     public event Action<AdType> OnAdsShowHandler;
-
-    public event Action OnImageSaveFailed;
-    public event Action OnImageSaveSuccessed;
     public event Action OnShareDidFailed;
     public event Action OnShareDidSuccessed;
 #pragma warning restore CS0067
