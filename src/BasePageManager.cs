@@ -85,8 +85,8 @@ public class BasePageManager : MonoBehaviour
                     yield return req;
                     Texture2D t = req.asset as Texture2D;
                     cacheTexture2D[asset.path] = t;
-                    if (asset.type == AssetType.Sprite)
-                        cacheSprite[asset.path] = Sprite.Create(t, new Rect(0, 0, t.width, t.height), asset.pivot, 100, 1, SpriteMeshType.FullRect);
+                    if (asset.type == AssetType.Sprite && t)
+                        cacheSprite[asset.path] = Sprite.Create(t, new Rect(0, 0, t.width, t.height), asset.pivot, 100, 1, asset.meshType);
                     break;
 
             }

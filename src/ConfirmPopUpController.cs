@@ -100,6 +100,7 @@ public class ConfirmPopUpController : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 }

@@ -257,6 +257,8 @@ public class DecoraCarViewController : MonoBehaviour
         string carUrl = "car/tato_" + i + ".png";
         StartCoroutine(LoadTexture(carUrl, TextureWrapMode.Clamp, delegate (Texture2D texture)
         {
+            if (!texture)
+                return;
             //初始化贴图
             Texture tato = carBody.material.GetTexture("_DecalTex2");
             if (tato != transparent)
@@ -369,7 +371,6 @@ public class DecoraCarViewController : MonoBehaviour
             return;
         }
 
-        GamePageManager.gamePageInstance.PlayRandomSound();
         GameObject go = new GameObject("decora");
         go.transform.parent = decoraLayer;
         go.transform.localScale = Vector3.one;

@@ -79,6 +79,7 @@ public class GameTipAlertPopController : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 }

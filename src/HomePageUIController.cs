@@ -35,7 +35,7 @@ public class HomePageUIController : MonoBehaviour
         btnSound.anchoredPosition = btnSound.anchoredPosition + Vector2.up * 200f;
         btnPrivacy.anchoredPosition = btnPrivacy.anchoredPosition + Vector2.up * 200f;
         btnShop.anchoredPosition = btnShop.anchoredPosition + Vector2.left * 200f;
-        btnRateus.anchoredPosition = btnShop.anchoredPosition;
+        btnRateus.anchoredPosition = btnRateus.anchoredPosition + Vector2.left * 200f;
 
         // The logo starts at y = 147, and ShowLogo drops it back to its saved Y with an overshoot.
         logo.anchoredPosition = new Vector2(logo.anchoredPosition.x, 147f);

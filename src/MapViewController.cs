@@ -26,7 +26,7 @@ public class MapViewController : MonoBehaviour
         // in.
         title.anchoredPosition = new Vector2(0, 100);
         left.anchoredPosition = new Vector2(-500, left.anchoredPosition.y);
-        right.anchoredPosition = new Vector2(500, left.anchoredPosition.y);
+        right.anchoredPosition = new Vector2(500, right.anchoredPosition.y);
         start.transform.localScale = Vector3.zero;
 
         yield return new WaitForEndOfFrame();

@@ -157,12 +157,14 @@ public class PhotoPopUp : MonoBehaviour {
     
     public void OnClickDown()
     {
+        // Nothing to save until Start has finished encoding.
+        if (m_bytes == null)
+            return;
         AudioManager.Instance.PlaySoundEffect("UI/button_common", 1f, 0);
         PluginManager.Instance.OnPermissionAction = (value, code) =>
         {
             if (value)
             {
-                // m_bytes is null if save is tapped before Start has finished encoding.
                 PluginManager.Instance.sharePlugin.SaveImage("Car_Salon", m_bytes, m_bytes.Length);
             }
             else if (Application.platform == RuntimePlatform.Android)
@@ -206,13 +208,13 @@ public class PhotoPopUp : MonoBehaviour {
             {
                 // Removing the trailing six characters ("Assets") puts the file in the project
                 // root in the editor.
-                string fileName = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.png";
+                string fileName = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.jpg";
                 File.WriteAllBytes(fileName, m_bytes);
                 return fileName;
             }
             else
             {
-                string fileName = Application.persistentDataPath + "/screenshot.png";
+                string fileName = Application.persistentDataPath + "/screenshot.jpg";
                 File.WriteAllBytes(fileName, m_bytes);
                 return fileName;
             }

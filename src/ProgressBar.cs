@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Runs in edit mode so changing the serialized value shows in the inspector straight away.
+/// Runs in edit mode, so Start shows the serialized value in the editor too.
 /// </summary>
 [ExecuteInEditMode]
 public class ProgressBar : MonoBehaviour {
@@ -35,6 +35,7 @@ public class ProgressBar : MonoBehaviour {
             // fillAmount only has an effect on a Filled image, so the type is forced here.
             bar.type = Image.Type.Filled;
         }
+        UpdateProgress();
     }
 
     void UpdateProgress()

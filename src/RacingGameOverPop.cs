@@ -190,7 +190,7 @@ public class RacingGameOverPop : MonoBehaviour
 
     void Close()
     {
-
+        enabled = false;
         AudioManager.Instance.PlaySoundEffect("UI/pop_up_close", 1);
         mask.DOFade(0, 0.25f).SetDelay(0.2f);
         content.DOScale(0, 0.5f).SetEase(Ease.InBack).OnComplete(() =>

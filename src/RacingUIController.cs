@@ -97,9 +97,6 @@ public class RacingUIController : MonoBehaviour
         });
 
         StartCoroutine(ShowCountDown(0.2f));
-        // Starts a second tween on the score bar right away, alongside the delayed OutBack one
-        // above.
-        scoreBar.DOAnchorPosX(m_ScorePos, 0.75f);
     }
 
     void Update()

@@ -207,7 +207,6 @@ public class RepairUIController : MonoBehaviour
     public void ToolOver()
     {
         ShowOK(btnBursh);
-        ShowFinishButton();
     }
 
     public void RemoveBottomBar()

@@ -207,15 +207,16 @@ public class SpriteAddBubbleTool : MonoBehaviour
        var targetScale = prefab.localScale*(UnityEngine.Random.Range(minBubbleScale,maxBubbleScale));
        bubble.DOScale(targetScale, 0.25F);
 
-       // Set after parenting so the bubble lands on the world drag point whatever the container's
-       // transform.
+       // Set after parenting so the random offset below starts from the world drag point whatever
+       // the container's transform.
        bubble.position = worldPos;
 
        Vector3 localOffset = bubble.localPosition;
        localOffset.z = 0;
-       var offsetSignX = UnityEngine.Random.value>0 ? 1:-1;
-       var offsetSignY = UnityEngine.Random.value>0 ? 1:-1;
+       var offsetSignX = UnityEngine.Random.value>0.5F ? 1:-1;
+       var offsetSignY = UnityEngine.Random.value>0.5F ? 1:-1;
        localOffset += new Vector3(UnityEngine.Random.Range(minDistance,maxDistance)*offsetSignX, UnityEngine.Random.Range(minDistance,maxDistance)*offsetSignY, -0.001F*m_Bubbles.Count);
+       bubble.localPosition = localOffset;
        
        
        m_Bubbles.Add(bubble);

@@ -141,9 +141,10 @@ public class CarWashTests : GameTest
         }
         Release();
         Assert.Equal(40, sponge.currentCount);
-        Assert.Equal(1f, Progress);
-
+        for (int i = 0; i < 40; i++)
+            Assert.Equal(-0.001f * i, sponge.bubbles[i].localPosition.z, 5);
         Run(3f);
+        Assert.Equal(1f, Progress);
         Tap(U.btnWashBrash);
         Transform box = sponge.bubbleContainer;
         Assert.InRange(box.childCount, 1, 39);

@@ -21,6 +21,7 @@ public class HomeTests : GameTest
     public void IntroShowsCarLogoAndPlayButton()
     {
         HomePageManager page = Home();
+        page.preLoadTextures = new[] { new BasePageManager.Asset { path = "Missing", folder = BasePageManager.AssetPath.Resources } };
         Run(0.1f);
         Assert.False(page.car.enabled);
         Assert.Equal(147f, page.uiController.logo.anchoredPosition.y);

@@ -5,7 +5,7 @@ using Xunit;
 
 public class PhotoTests : GameTest
 {
-    string m_shot = Application.persistentDataPath + "/screenshot.png";
+    string m_shot = Application.persistentDataPath + "/screenshot.jpg";
 
     PhotoPopUp Open()
     {

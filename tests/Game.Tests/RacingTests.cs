@@ -136,8 +136,10 @@ public class RacingTests : GameTest
         Assert.Equal(0, pop.btnFree.childCount);
 
         pop.OnFreeClick();
+        pop.OnRepairClick();
         Run(2.5f);
         Assert.False(pop);
+        Assert.Empty(Object.FindObjectsOfType<Loading>());
         Assert.Equal(0f, m_car.moveDistance);
         Assert.Equal(0f, car.position.x);
         Assert.True(ui.lightBar.gameObject.activeSelf);

@@ -82,10 +82,17 @@ public class SmallPartsTests : GameTest
         Prefab<BlockLayer>("BlockLayer");
         BlockLayer.Show();
         Run(0.1f);
+        BlockLayer first = Assert.Single(Object.FindObjectsOfType<BlockLayer>());
         BlockLayer.Remove(0.5f);
         Run(0.4f);
         Assert.Single(Object.FindObjectsOfType<BlockLayer>());
+        // A layer shown before the delay ends outlives the old one's removal.
+        BlockLayer.Show();
         Run(0.2f);
+        Assert.False(first);
+        Assert.Single(Object.FindObjectsOfType<BlockLayer>());
+        BlockLayer.Remove();
+        Run(0.1f);
         Assert.Empty(Object.FindObjectsOfType<BlockLayer>());
     }
 }
