@@ -23,7 +23,7 @@ public class CleanCarDialogController : MonoBehaviour
         yield return mm.DOLocalMoveX(126, 0.7f).SetEase(Ease.OutBack).WaitForCompletion();
         yield return new WaitForSeconds(0.1f);
         text.DOScale(1f, 0.2f).SetEase(Ease.OutBack);
-        Animator anim = mm.GetComponentInChildren<Animator>() as Animator;
+        Animator anim = mm.GetComponentInChildren<Animator>();
         anim.Play("module_1_welcome");
         
         AudioManager.Instance.PlaySoundEffect(clip, 1f, 0f);

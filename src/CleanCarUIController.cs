@@ -52,7 +52,7 @@ public class CleanCarUIController : MonoBehaviour
 
         btnCamera.enabled = false;
         // Starts 0.25 s after the map button so the two pop in one after the other.
-        btnCamera.transform.transform.DOScale(m_CameraBtnSc, 0.5f).SetDelay(0.25f).SetEase(Ease.OutBack).OnComplete
+        btnCamera.transform.DOScale(m_CameraBtnSc, 0.5f).SetDelay(0.25f).SetEase(Ease.OutBack).OnComplete
             (
                 () => { btnCamera.enabled = true; }
             );
@@ -245,7 +245,7 @@ public class CleanCarUIController : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("UI/congratulations");
 
         // Each call spawns a new particle under the button and destroys it after 3 seconds.
-        var p = Instantiate(Resources.Load<Transform>("IconParticle")) as Transform;
+        var p = Instantiate(Resources.Load<Transform>("IconParticle"));
         p.SetParent(btn.transform);
         p.localScale = Vector3.one;
         p.localPosition = Vector3.zero;
@@ -301,7 +301,7 @@ public class CleanCarUIController : MonoBehaviour
     public void OnClickDecorateLevel()
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        var loading = Instantiate(Resources.Load<Loading>("Loading")) as Loading;
+        var loading = Instantiate(Resources.Load<Loading>("Loading"));
         // Set after Instantiate returns, by which time Awake has already run on the new object.
         loading.delay = 0.3f;
         loading.nextScene = "DecoraPage";
@@ -311,7 +311,7 @@ public class CleanCarUIController : MonoBehaviour
     public void OnClickRacingLevel()
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        var loading = Instantiate(Resources.Load<Loading>("Loading")) as Loading;
+        var loading = Instantiate(Resources.Load<Loading>("Loading"));
         loading.delay = 0.3f;
         loading.nextScene = "RacingPage";
 

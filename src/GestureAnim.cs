@@ -17,7 +17,7 @@ public class GestureAnim : MonoBehaviour {
         // afterwards would give zero.
         float targetScale = container.localScale.x;
         container.localScale = Vector3.zero;
-        DG.Tweening.ShortcutExtensions.DOScale(container, targetScale, 0.5f).SetEase(Ease.OutCubic)
+        container.DOScale(targetScale, 0.5f).SetEase(Ease.OutCubic)
             .OnComplete(() =>
             {
                 // Tap listener is attached only after the grow-in finishes, so a tap during the

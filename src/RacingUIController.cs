@@ -2,19 +2,18 @@ using UnityEngine;
 using System.Collections;
 using DG.Tweening;
 using UnityEngine.UI;
-using Tweening = DG.Tweening;
 
 /// <summary>
 /// Runs the HUD, the traffic-light countdown, game over and the pause popup.
 /// </summary>
 public class RacingUIController : MonoBehaviour
 {
-    public UnityEngine.RectTransform lightBar;
-    public UnityEngine.RectTransform left;
-    public UnityEngine.RectTransform right;
+    public RectTransform lightBar;
+    public RectTransform left;
+    public RectTransform right;
     public Sprite redLight;
     public Sprite greenLight;
-    public UnityEngine.RectTransform scoreBar;
+    public RectTransform scoreBar;
     public Button buttonMap;
     public Button btnCamera;
     public RacingGameOverPop overPopPrefab;
@@ -91,7 +90,7 @@ public class RacingUIController : MonoBehaviour
 
 
         btnCamera.enabled = false;
-        btnCamera.transform.transform.DOScale(m_CameraBtnSc, 0.5f).SetDelay(0.35f).SetEase(Ease.OutBack).OnComplete(() =>
+        btnCamera.transform.DOScale(m_CameraBtnSc, 0.5f).SetDelay(0.35f).SetEase(Ease.OutBack).OnComplete(() =>
         {
             btnCamera.enabled = true;
         });

@@ -65,7 +65,7 @@ public class RepairUIController : MonoBehaviour
 
 
         btnCamera.enabled = false;
-        btnCamera.transform.transform.DOScale(m_CameraBtnSc, 0.5f).SetDelay(0.25f).SetEase(Ease.OutBack).OnComplete(()=>
+        btnCamera.transform.DOScale(m_CameraBtnSc, 0.5f).SetDelay(0.25f).SetEase(Ease.OutBack).OnComplete(()=>
         {
             btnCamera.enabled = true;
         });

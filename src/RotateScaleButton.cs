@@ -41,7 +41,7 @@ public class RotateScaleButton : MonoBehaviour
                 // Pushes the outline to z -10 so it sits in front of the sticker.
                 lp.z = -10;
                 line.transform.localPosition = lp;
-                transform.transform.localScale = Vector3.one;
+                transform.localScale = Vector3.one;
                 line.transform.localRotation = m_Col.transform.localRotation;
                 if (!m_isDecal)
                 {
