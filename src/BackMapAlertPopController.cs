@@ -31,7 +31,7 @@ public class BackMapAlertPopController : MonoBehaviour
 
     public void Show(Action<bool> callBack)
     {
-        Messenger.DispatchEvent("event_popup");
+        Messenger.DispatchEvent(GameManager.EVENT_POPUP);
         Canvas temp = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
         if (temp) {
             // DontRequireReceiver means a canvas without OnCameraStart is not an error.

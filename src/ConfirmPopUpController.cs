@@ -34,7 +34,7 @@ public class ConfirmPopUpController : MonoBehaviour
         {
             txtInfo.text = info;
         }
-        Messenger.DispatchEvent("event_popup");
+        Messenger.DispatchEvent(GameManager.EVENT_POPUP);
         AudioManager.Instance.PlaySoundEffect("UI/pop_up_open", 1F);
         // Reset the scale so a repeated Show grows in from zero again.
         container.localScale = Vector3.zero;

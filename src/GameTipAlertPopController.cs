@@ -27,7 +27,7 @@ public class GameTipAlertPopController : MonoBehaviour
 
     public void Show(string tip, Action callBack)
     {
-        Messenger.DispatchEvent("event_popup");
+        Messenger.DispatchEvent(GameManager.EVENT_POPUP);
         // The tip text is always overwritten, even when empty.
         word.text = tip;
         mask.DOFade(0.5F, 0.25F);

@@ -17,7 +17,7 @@ public class IapPopUp : MonoBehaviour {
 
     void Start()
     {
-        Messenger.DispatchEvent("event_popup");
+        Messenger.DispatchEvent(GameManager.EVENT_POPUP);
         // Listeners are added here and removed in OnDestroy, so they stay attached for the
         // pop-up's whole lifetime, even while disabled during closing.
         AddIapListener();
@@ -198,7 +198,7 @@ public class IapPopUp : MonoBehaviour {
         {
             UnlockManager.instance.SaveUnlockFullVersion();
             PluginManager.Instance.IsAdRemovedByIAP = true;
-            Messenger.DispatchEvent("event_unlock_content");
+            Messenger.DispatchEvent(GameManager.EVENT_UNLOCK_CONTENT);
         }
     }
 
@@ -207,7 +207,7 @@ public class IapPopUp : MonoBehaviour {
         if (!UnlockManager.instance.GetUnlockAllContent())
         {
             UnlockManager.instance.SaveUnlockAllContent();
-            Messenger.DispatchEvent("event_unlock_content");
+            Messenger.DispatchEvent(GameManager.EVENT_UNLOCK_CONTENT);
         }
     }
 

@@ -18,7 +18,7 @@ public class PhotoPopUp : MonoBehaviour {
 
     IEnumerator Start()
     {
-        Messenger.DispatchEvent("event_popup");
+        Messenger.DispatchEvent(GameManager.EVENT_POPUP);
         // Defaults to the full screen; narrowed below when an active CameraZone exists.
         m_rect = new Rect(0, 0, Screen.width, Screen.height);
         m_camereZone = GameObject.FindGameObjectWithTag("CameraZone");

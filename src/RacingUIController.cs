@@ -60,7 +60,7 @@ public class RacingUIController : MonoBehaviour
 
         // Paired with the RemoveListener in OnDestroy. Any popup event pauses the race just like
         // an app pause.
-        Messenger.AddListener("event_popup", OnPopUp);
+        Messenger.AddListener(GameManager.EVENT_POPUP, OnPopUp);
 
     }
 
@@ -205,6 +205,6 @@ public class RacingUIController : MonoBehaviour
 
     void OnDestroy()
     {
-        Messenger.RemoveListener("event_popup", OnPopUp);
+        Messenger.RemoveListener(GameManager.EVENT_POPUP, OnPopUp);
     }
 }

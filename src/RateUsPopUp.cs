@@ -17,7 +17,7 @@ public class RateUsPopUp : MonoBehaviour {
     void Start()
     {
 
-        Messenger.DispatchEvent("event_popup");
+        Messenger.DispatchEvent(GameManager.EVENT_POPUP);
 
         // Everything starts hidden and is revealed in stages by the tweens below.
         btnClose.localScale = Vector3.zero;

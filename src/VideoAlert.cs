@@ -22,7 +22,7 @@ public class VideoAlert : MonoBehaviour
 	/// </summary>
 	void Start ()
 	{
-		Messenger.DispatchEvent ("event_popup");
+		Messenger.DispatchEvent (GameManager.EVENT_POPUP);
 		AudioManager.Instance.PlaySoundEffect ("UI/pop_up_open", 1f, 0.2f);
 		mask.color = new Color (0, 0, 0, 0);
 		container.localScale = Vector3.zero;
