@@ -32,10 +32,10 @@ public class BackMapAlertPopController : MonoBehaviour
     public void Show(Action<bool> callBack)
     {
         Messenger.DispatchEvent(GameManager.EVENT_POPUP);
-        Canvas temp = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
-        if (temp) {
+        Canvas canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
+        if (canvas) {
             // DontRequireReceiver means a canvas without OnCameraStart is not an error.
-            temp.SendMessage("OnCameraStart", SendMessageOptions.DontRequireReceiver);
+            canvas.SendMessage("OnCameraStart", SendMessageOptions.DontRequireReceiver);
         }
         mask.DOFade(0.5F, 0.25F);
         AudioManager.Instance.PlaySoundEffect("UI/pop_up_open", 1F);

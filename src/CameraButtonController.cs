@@ -15,9 +15,9 @@ public class CameraButtonController : MonoBehaviour
     public void OnClickButton()
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_camera");
-        Transform go = Instantiate(Resources.Load<Transform>("PhotoPopUp"));
-        go.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-        go.transform.localPosition = Vector3.zero;
-        go.transform.localScale = Vector3.one;
+        Transform photoPopUp = Instantiate(Resources.Load<Transform>("PhotoPopUp"));
+        photoPopUp.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
+        photoPopUp.localPosition = Vector3.zero;
+        photoPopUp.localScale = Vector3.one;
     }
 }

@@ -15,26 +15,26 @@ public class CleanCarPageManager : GamePageManager
     }
 
     public override void StartPreLoad() {
-        List<Asset> pa = new List<Asset>();
+        List<Asset> assets = new List<Asset>();
         string url = "car/wheel_dust.png";
-        pa.Add(CreateAsset(url));
+        assets.Add(CreateAsset(url));
         url = "car/wheel_1.png";
-        pa.Add(CreateAsset(url));
+        assets.Add(CreateAsset(url));
         // Names follow the selected car; selectCar 2 gives "car/car2_body.png".
         url = "car/car" + GameManager.Instance.selectCar + "_body.png";
         // Only the body image is loaded readable; every other image keeps the default false.
-        pa.Add(CreateAsset(url, readable:true));
+        assets.Add(CreateAsset(url, readable:true));
         url = "car/car" + GameManager.Instance.selectCar + "_dust.png";
-        pa.Add(CreateAsset(url));
+        assets.Add(CreateAsset(url));
         url = "car/car" + GameManager.Instance.selectCar + "_highlight.png";
-        pa.Add(CreateAsset(url));
+        assets.Add(CreateAsset(url));
         url = "car/car" + GameManager.Instance.selectCar + "_mask.png";
-        pa.Add(CreateAsset(url));
+        assets.Add(CreateAsset(url));
         url = "car/car" + GameManager.Instance.selectCar + "_water.png";
-        pa.Add(CreateAsset(url));
+        assets.Add(CreateAsset(url));
         url = "car/car" + GameManager.Instance.selectCar + "_win.png";
-        pa.Add(CreateAsset(url));
-        AddPreloadAssets(pa);
+        assets.Add(CreateAsset(url));
+        AddPreloadAssets(assets);
         base.StartPreLoad();
     }
 

@@ -18,17 +18,17 @@ public class DecoraCarManager : GamePageManager
     public override void StartPreLoad ()
     {
         List<Asset> assets = new List<Asset>();
-        string url1 = "car/wheel_1.png";
+        string url = "car/wheel_1.png";
 
-        assets.Add(CreateAsset(url1));
+        assets.Add(CreateAsset(url));
         // For example, selectCar 2 gives "car/car2_body.png".
-        url1 = "car/car" + GameManager.Instance.selectCar + "_body.png";
+        url = "car/car" + GameManager.Instance.selectCar + "_body.png";
         // Only the body is loaded readable.
-        assets.Add(CreateAsset(url1, readable: true));
-        url1 = "car/car" + GameManager.Instance.selectCar + "_mask.png";
-        assets.Add(CreateAsset(url1,AssetType.Texture2D));
-        url1 = "car/car" + GameManager.Instance.selectCar + "_win.png";
-        assets.Add(CreateAsset(url1));
+        assets.Add(CreateAsset(url, readable: true));
+        url = "car/car" + GameManager.Instance.selectCar + "_mask.png";
+        assets.Add(CreateAsset(url,AssetType.Texture2D));
+        url = "car/car" + GameManager.Instance.selectCar + "_win.png";
+        assets.Add(CreateAsset(url));
         AddPreloadAssets(assets);
         // The assets are queued before the base load starts, so they are part of this preload.
         base.StartPreLoad();

@@ -301,10 +301,10 @@ public class DecoraCarUIController :MonoBehaviour
             decals[i].Unlock();
         }
 
-        ToolIconButton[] smallDecaras = smallDecoraIcons.GetComponentsInChildren<ToolIconButton>(true);
-        for (int i = 0; i < smallDecaras.Length; i++)
+        ToolIconButton[] smallDecoras = smallDecoraIcons.GetComponentsInChildren<ToolIconButton>(true);
+        for (int i = 0; i < smallDecoras.Length; i++)
         {
-            smallDecaras[i].Unlock();
+            smallDecoras[i].Unlock();
         }
     }
 }

@@ -397,7 +397,7 @@ public class DecoraCarViewController : MonoBehaviour
                 editButton.col = bc;
             }
         }));
-        UpdateSitckerLayerDepth();
+        UpdateStickerLayerDepth();
     }
 
     private void OnClick(SpriteLayerInputManager.TouchEvent evt)
@@ -422,7 +422,7 @@ public class DecoraCarViewController : MonoBehaviour
             // The tapped sticker moves to the end of the list, and the depth pass then brings it
             // to the front.
             go.transform.SetAsLastSibling();
-            UpdateSitckerLayerDepth();
+            UpdateStickerLayerDepth();
         }
     }
 
@@ -432,7 +432,7 @@ public class DecoraCarViewController : MonoBehaviour
         Input.multiTouchEnabled = false;
     }
 
-    private void UpdateSitckerLayerDepth()
+    private void UpdateStickerLayerDepth()
     {
         for (int i = 0; i < decoraLayer.childCount; i++)
         {

@@ -34,10 +34,10 @@ public class HomePagePlayButtonController : MonoBehaviour, IPointerClickHandler
 
     private void NextScene()
     {
-        var d = Instantiate(Resources.Load<Loading>("Loading"));
-        d.nextScene = "MapPage";
+        var loading = Instantiate(Resources.Load<Loading>("Loading"));
+        loading.nextScene = "MapPage";
         // The 1.6 s delay leaves the squash animation and particles time to play before the map
         // loads.
-        d.delay = 1.6f;
+        loading.delay = 1.6f;
     }
 }

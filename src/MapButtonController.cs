@@ -9,7 +9,6 @@ public class MapButtonController : MonoBehaviour {
 
     public void OnClickButton()
     {
-        Canvas canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
         AudioManager.Instance.PlaySoundEffect("UI/button_common", 1f, 0f);
 
         // Leaving the scene waits on the player's confirmation; a false answer leaves everything
@@ -21,8 +20,8 @@ public class MapButtonController : MonoBehaviour {
                 // Disabling before loading keeps a second confirmed press from creating another
                 // Loading object.
                 enabled = false;
-                Loading loading1 = Instantiate(Resources.Load<Loading>("Loading"));
-                loading1.nextScene = "MapPage";
+                Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+                loading.nextScene = "MapPage";
             }
         });
     }

@@ -14,21 +14,21 @@ public class PhotoPopUp : MonoBehaviour {
     private byte[] m_bytes;
     private string m_tempPath;
     private Rect m_rect;
-    private GameObject m_camereZone;
+    private GameObject m_cameraZone;
 
     IEnumerator Start()
     {
         Messenger.DispatchEvent(GameManager.EVENT_POPUP);
         // Defaults to the full screen; narrowed below when an active CameraZone exists.
         m_rect = new Rect(0, 0, Screen.width, Screen.height);
-        m_camereZone = GameObject.FindGameObjectWithTag("CameraZone");
-        if (m_camereZone && m_camereZone.activeSelf)
+        m_cameraZone = GameObject.FindGameObjectWithTag("CameraZone");
+        if (m_cameraZone && m_cameraZone.activeSelf)
         {
             // Child 0 and child 1 are taken as the two corners of the capture area; with child 0
             // at screen (100,800) and child 1 at (500,200), the rect is x 100, y 200, 400 wide,
             // 600 high.
-            Vector3 pos1 = m_camereZone.transform.GetChild(0).position;
-            Vector3 pos2 = m_camereZone.transform.GetChild(1).position;
+            Vector3 pos1 = m_cameraZone.transform.GetChild(0).position;
+            Vector3 pos2 = m_cameraZone.transform.GetChild(1).position;
 
             pos1 = Camera.main.WorldToScreenPoint(pos1);
             pos2 = Camera.main.WorldToScreenPoint(pos2);
@@ -49,7 +49,7 @@ public class PhotoPopUp : MonoBehaviour {
         canvas.planeDistance = 10000;
         canvas.SendMessage("OnCameraStart", SendMessageOptions.DontRequireReceiver);
         GameObject logo = null;
-        if (!(m_camereZone && m_camereZone.activeSelf))
+        if (!(m_cameraZone && m_cameraZone.activeSelf))
         {
             // The logo is added only for full-screen captures and removed straight after
             // ReadPixels.
@@ -61,7 +61,7 @@ public class PhotoPopUp : MonoBehaviour {
 
         if (logo)
         {
-            Destroy(logo.gameObject);
+            Destroy(logo);
         }
         yield return new WaitForEndOfFrame();
         transform.localScale = Vector3.one;

@@ -120,7 +120,7 @@ public class RacingGameController : MonoBehaviour
     private Transform GetTopObstacle()
     {
         float topY = float.MinValue;
-        Transform data = null;
+        Transform top = null;
         for (int i = 0; i < onceSpawnCount; i++)
         {
             var item = m_Obstacles[i];
@@ -129,11 +129,11 @@ public class RacingGameController : MonoBehaviour
                 if (item.localPosition.y > topY)
                 {
                     topY = item.localPosition.y;
-                    data = item;
+                    top = item;
                 }
             }
         }
-        return data;
+        return top;
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ public class RepairViewController : MonoBehaviour
     SpriteRenderer m_Cover;
     SpriteRenderer m_LightL;
     SpriteRenderer m_LightR;
-    SpriteRenderer m_Engine_shift;
+    SpriteRenderer m_EngineShift;
     SpriteRenderer m_Engine;
     SpriteRenderer m_Screw1;
     SpriteRenderer m_Screw2;
@@ -67,7 +67,7 @@ public class RepairViewController : MonoBehaviour
         m_Cover = m_Car.Find("cover").GetComponent<SpriteRenderer>();
         m_LightL = m_Car.Find("light_l").GetComponent<SpriteRenderer>();
         m_LightR = m_Car.Find("light_r").GetComponent<SpriteRenderer>();
-        m_Engine_shift = m_Car.Find("engine_shift").GetComponent<SpriteRenderer>();
+        m_EngineShift = m_Car.Find("engine_shift").GetComponent<SpriteRenderer>();
         m_Engine = m_Car.Find("engine").GetComponent<SpriteRenderer>();
         m_Screw1 = m_Car.Find("engine_shift/P1Mask/P1").GetComponent<SpriteRenderer>();
         m_Screw2 = m_Car.Find("engine_shift/P2Mask/P2").GetComponent<SpriteRenderer>();
@@ -79,12 +79,12 @@ public class RepairViewController : MonoBehaviour
         m_Tyre.sprite = BasePageManager.cacheSprite["repair/tai1.png"];
         m_Engine.sprite = BasePageManager.cacheSprite["repair/engine_brok.png"];
         // The same selectCar number picks the prefab and every per-car sprite and mask.
-        m_Engine_shift.sprite = BasePageManager.cacheSprite["repair/engine_shift" + GameManager.Instance.selectCar + ".png"];
-        var maskTexture2d2 = BasePageManager.cacheTexture2D["repair/repair" + GameManager.Instance.selectCar + "_mask.png"];
-        m_CarMask.maskMaterials[0].SetTexture("_MaskTex", maskTexture2d2);
+        m_EngineShift.sprite = BasePageManager.cacheSprite["repair/engine_shift" + GameManager.Instance.selectCar + ".png"];
+        var maskTexture = BasePageManager.cacheTexture2D["repair/repair" + GameManager.Instance.selectCar + "_mask.png"];
+        m_CarMask.maskMaterials[0].SetTexture("_MaskTex", maskTexture);
         // maskSize is in world units at 100 pixels per unit. For example, a 512x256 mask texture
         // gives a 5.12 x 2.56 rect.
-        m_CarMask.maskSize = new Rect( 0, 0, maskTexture2d2.width*0.01f, maskTexture2d2.height*0.01f);
+        m_CarMask.maskSize = new Rect( 0, 0, maskTexture.width*0.01f, maskTexture.height*0.01f);
         m_Body.sprite = BasePageManager.cacheSprite["repair/repair" + GameManager.Instance.selectCar + "_body.png"];
         m_Dust.sprite = BasePageManager.cacheSprite["repair/repair" + GameManager.Instance.selectCar + "_dust.png"];
         m_Coverh.sprite = BasePageManager.cacheSprite["repair/repair" + GameManager.Instance.selectCar + "_coverh.png"];
@@ -241,7 +241,7 @@ public class RepairViewController : MonoBehaviour
                        // m_enginePos now refers to the placed new engine, reassigned in
                        // ShowNewEngine, not the invisible clone.
                        Destroy(m_enginePos.gameObject);
-                       Destroy(m_Engine_shift.gameObject);
+                       Destroy(m_EngineShift.gameObject);
                        Destroy(m_Cover.gameObject);
                        Destroy(m_Coverh.gameObject);
 
@@ -289,13 +289,13 @@ public class RepairViewController : MonoBehaviour
         dustbine.DOLocalMoveX(2.5f, 0.5f).SetEase(Ease.OutBack).OnComplete(() =>
         {
             m_Engine.GetComponent<SpriteDrag>().enabled = true;
-            var tipFahter = transform.Find("RemoveWrechTip");
-            tipFahter.position = m_Engine.transform.position;
+            var tipFather = transform.Find("RemoveWrechTip");
+            tipFather.position = m_Engine.transform.position;
             // SetLoops(-1) repeats the hint slide from the engine to the bin until the tip is
             // hidden.
-            tipFahter.DOMove(dustbine.position + Vector3.up * 0.15f, 1f).SetLoops(-1).SetEase(Ease.Linear);
-            damagedEngineController.tips = tipFahter;
-            tipFahter.gameObject.SetActive(true);
+            tipFather.DOMove(dustbine.position + Vector3.up * 0.15f, 1f).SetLoops(-1).SetEase(Ease.Linear);
+            damagedEngineController.tips = tipFather;
+            tipFather.gameObject.SetActive(true);
         });
 
         damagedEngineController.onHover.AddListener(() =>
@@ -343,11 +343,11 @@ public class RepairViewController : MonoBehaviour
         engineTool.DOLocalMoveX(2.18f, 0.75f).SetEase(Ease.OutBack).OnComplete(() =>
         {
             engineTool.GetComponent<SpriteDrag>().enabled = true;
-            var tipFahter = transform.Find("NewEngineTip");
-            tipFahter.position = engineTool.transform.position;
-            tipFahter.DOMove(m_enginePos.position, 1f).SetLoops(-1).SetEase(Ease.Linear);
-            engineTool.GetComponent<SpriteCollisionTriggerTool>().tips = tipFahter;
-            tipFahter.gameObject.SetActive(true);
+            var tipFather = transform.Find("NewEngineTip");
+            tipFather.position = engineTool.transform.position;
+            tipFather.DOMove(m_enginePos.position, 1f).SetLoops(-1).SetEase(Ease.Linear);
+            engineTool.GetComponent<SpriteCollisionTriggerTool>().tips = tipFather;
+            tipFather.gameObject.SetActive(true);
         });
 
         //3.拖动到坏发动机位置
@@ -475,13 +475,13 @@ public class RepairViewController : MonoBehaviour
             // On an error, the renderer has already lost its previous sprite and stays empty.
             if (string.IsNullOrEmpty(www.error) || www.error.Length == 0)
             {
-                Texture2D newLogo = www.textureNonReadable;
-                newLogo.wrapMode = TextureWrapMode.Clamp;
+                Texture2D tex = www.textureNonReadable;
+                tex.wrapMode = TextureWrapMode.Clamp;
                 // A pivot of 0.5 and 100 pixels per unit match the 0.01 scale used for the mask in
                 // Init.
-                var st = Sprite.Create(newLogo, new Rect(0, 0, newLogo.width, newLogo.height), Vector2.one * 0.5f, 100);
+                var st = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f, 100);
                 sr.sprite = st;
-                newLogo.name = url;
+                tex.name = url;
 
                 if (callBack != null)
                     callBack(true);
@@ -592,16 +592,16 @@ public class RepairViewController : MonoBehaviour
             //提示小箭头
 
 
-            var tipFahter = transform.Find("RemoveLitTips");
-            tipFahter.gameObject.SetActive(true);
+            var tipFather = transform.Find("RemoveLitTips");
+            tipFather.gameObject.SetActive(true);
 
-            var tipL = tipFahter.GetChild(0);
+            var tipL = tipFather.GetChild(0);
             tipL.position = m_LightL.transform.position;
             // Each light has its own looping hint arrow to the bin.
             tipL.DOMove(dustbine.position + Vector3.up * 0.15f, 1f).SetLoops(-1).SetEase(Ease.Linear);
             m_LightL.GetComponent<SpriteCollisionTriggerTool>().tips = tipL;
 
-            var tipR = tipFahter.GetChild(1);
+            var tipR = tipFather.GetChild(1);
             tipR.position = m_LightR.transform.position;
             tipR.DOMove(dustbine.position + Vector3.up * 0.15f, 1f).SetLoops(-1).SetEase(Ease.Linear);
             m_LightR.GetComponent<SpriteCollisionTriggerTool>().tips = tipR;
@@ -671,9 +671,9 @@ public class RepairViewController : MonoBehaviour
                 }
             }
 
-            var tipFahter = transform.Find("NewLightTips");
-            tipFahter.GetChild(0).position = m_CloneLightL.transform.position - Vector3.up * 0.15f;
-            tipFahter.GetChild(1).position = m_CloneLightR.transform.position - Vector3.up * 0.15f;
+            var tipFather = transform.Find("NewLightTips");
+            tipFather.GetChild(0).position = m_CloneLightL.transform.position - Vector3.up * 0.15f;
+            tipFather.GetChild(1).position = m_CloneLightR.transform.position - Vector3.up * 0.15f;
 
             RepairPageManager.Instance.uiController.ShowLightsBar();
         }
@@ -736,8 +736,8 @@ public class RepairViewController : MonoBehaviour
          m_rust2Render = m_rust2.GetComponent<SpriteRenderer>();
          m_rust3Render = m_rust3.GetComponent<SpriteRenderer>();
 
-        var bursTool = brushTool.GetComponentInChildren<SpriteCollisionTriggerTool>();
-        bursTool.cols = new Collider2D[] { m_rust1.GetComponent<Collider2D>(), m_rust2.GetComponent<Collider2D>(), m_rust3.GetComponent<Collider2D>() };
+        var brushToolController = brushTool.GetComponentInChildren<SpriteCollisionTriggerTool>();
+        brushToolController.cols = new Collider2D[] { m_rust1.GetComponent<Collider2D>(), m_rust2.GetComponent<Collider2D>(), m_rust3.GetComponent<Collider2D>() };
 
         // selectCar is 1-based, so car 1 reads carParams[0].
         brushTool.Find("bucket/Paint").GetComponent<SpriteRenderer>().color = GameManager.Instance.carParams[GameManager.Instance.selectCar - 1].color;
@@ -753,10 +753,10 @@ public class RepairViewController : MonoBehaviour
 
 
         //小提示
-        var tipFahter = transform.Find("BrushTips");
-        tipFahter.GetChild(0).position = bursTool.cols[0].transform.position + Vector3.up * 0.15f;
-        tipFahter.GetChild(1).position = bursTool.cols[1].transform.position + Vector3.up * 0.15f;
-        tipFahter.GetChild(2).position = bursTool.cols[2].transform.position + Vector3.up * 0.15f;
+        var tipFather = transform.Find("BrushTips");
+        tipFather.GetChild(0).position = brushToolController.cols[0].transform.position + Vector3.up * 0.15f;
+        tipFather.GetChild(1).position = brushToolController.cols[1].transform.position + Vector3.up * 0.15f;
+        tipFather.GetChild(2).position = brushToolController.cols[2].transform.position + Vector3.up * 0.15f;
     }
 
     public void ShowBuck()
@@ -809,9 +809,9 @@ public class RepairViewController : MonoBehaviour
         var f2 = m_rust3Render.color.a;
         // Each rust alpha is either above 0.1 or exactly 0, so one spot still unpainted keeps the
         // average above 0.033. This check therefore passes only when all three spots are done.
-        var sum = (f0 + f1 + f2) / 3f;
-        RepairPageManager.Instance.uiController.SetProgress(1f - sum);
-        if (sum <= 0.01f)
+        var average = (f0 + f1 + f2) / 3f;
+        RepairPageManager.Instance.uiController.SetProgress(1f - average);
+        if (average <= 0.01f)
         {
             brushTool.GetComponentInChildren<SpriteDrag>().enabled = false;
             GamePageManager.gamePageInstance.PlayRandomSoundImmediately();

@@ -76,24 +76,24 @@ public class ShowPageUIController : MonoBehaviour
     public void GotoWashpage()
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        Loading inst = Instantiate(Resources.Load<Loading>("Loading"));
-        inst.nextScene = "CleanCarPage";
-        inst.delay = 0.2F;
+        Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+        loading.nextScene = "CleanCarPage";
+        loading.delay = 0.2F;
     }
 
     public void GotoRacingPage()
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        Loading inst = Instantiate(Resources.Load<Loading>("Loading"));
-        inst.nextScene = "RacingPage";
-        inst.delay = 0.2F;
+        Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+        loading.nextScene = "RacingPage";
+        loading.delay = 0.2F;
     }
 
     public void GotoDecoraPage()
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        Loading inst = Instantiate(Resources.Load<Loading>("Loading"));
-        inst.nextScene = "DecoraPage";
-        inst.delay = 0.2F;
+        Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+        loading.nextScene = "DecoraPage";
+        loading.delay = 0.2F;
     }
 }

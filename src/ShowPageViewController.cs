@@ -75,14 +75,14 @@ public class ShowPageViewController : MonoBehaviour
             if (decoraContainer)
             {
                 SpriteRenderer[] srs = decoraContainer.GetComponentsInChildren<SpriteRenderer>();
-                foreach (var i in srs)
+                foreach (var sr in srs)
                 {
-                    Vector3 localPos = i.transform.localPosition;
+                    Vector3 localPos = sr.transform.localPosition;
                     // Sorting order is folded into depth and then reset; e.g. z 0.01 with order 3
                     // becomes z 3, while z 0 stays 0.
-                    localPos.z = localPos.z * i.sortingOrder * 100;
-                    i.transform.localPosition = localPos;
-                    i.sortingOrder = 0;
+                    localPos.z = localPos.z * sr.sortingOrder * 100;
+                    sr.transform.localPosition = localPos;
+                    sr.sortingOrder = 0;
                 }
             }
         }
@@ -106,19 +106,19 @@ public class ShowPageViewController : MonoBehaviour
 
         // carParams is indexed by selectCar - 1, so selectCar counts from 1; the car is drawn at
         // 90% of its configured scale.
-        CarParams val = GameManager.Instance.carParams[GameManager.Instance.selectCar - 1];
-        car.localScale = new Vector3(val.carSc, val.carSc, 1) * 0.9F;
+        CarParams carParams = GameManager.Instance.carParams[GameManager.Instance.selectCar - 1];
+        car.localScale = new Vector3(carParams.carSc, carParams.carSc, 1) * 0.9F;
         // Only x and y come from the params; each wheel keeps its own z.
         Vector3 pos = carWheelL.transform.localPosition;
-        pos.x = val.wheel_l.x;
-        pos.y = val.wheel_l.y;
+        pos.x = carParams.wheel_l.x;
+        pos.y = carParams.wheel_l.y;
         carWheelL.transform.localPosition = pos;
         pos = carWheelR.transform.localPosition;
-        pos.x = val.wheel_r.x;
-        pos.y = val.wheel_r.y;
+        pos.x = carParams.wheel_r.x;
+        pos.y = carParams.wheel_r.y;
         carWheelR.transform.localPosition = pos;
-        carWheelL.transform.localScale = new Vector3(val.wheel_sc, val.wheel_sc, 1);
-        carWheelR.transform.localScale = new Vector3(val.wheel_sc, val.wheel_sc, 1);
+        carWheelL.transform.localScale = new Vector3(carParams.wheel_sc, carParams.wheel_sc, 1);
+        carWheelR.transform.localScale = new Vector3(carParams.wheel_sc, carParams.wheel_sc, 1);
     }
 
     void Update()

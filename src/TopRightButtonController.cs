@@ -195,8 +195,8 @@ public class TopRightButtonController : MonoBehaviour
 			AudioManager.Instance.PlaySoundEffect ("UI/button_common");
 			ConfirmPopUpController popUp = ConfirmPopUpController.CreateAlert ();
 			// The reset and the reload of HomePage happen only if the user confirms.
-			popUp.Show ("Are you sure you want to reset this game?", delegate(bool arg1) {
-				if (arg1) {
+			popUp.Show ("Are you sure you want to reset this game?", delegate(bool confirmed) {
+				if (confirmed) {
 					GameManager.Instance.ResetAll();
 					var loading = Instantiate (Resources.Load <Loading> ("Loading"));
 					loading.nextScene = "HomePage";
