@@ -9,8 +9,6 @@ public class HomePageManager : GamePageManager
 
     public HomePageUIController uiController;
 
-    static Action<bool> dm;
-
     protected override void Init()
     {
     }

@@ -29,7 +29,6 @@ public class TopRightButtonController : MonoBehaviour
 	Vector2 btnListPos;
 	private bool m_clickEnable = true;
 	bool m_listOpened = true;
-	static Action<bool> ez;
 
 	void Awake ()
 	{
